@@ -8,7 +8,7 @@ public class AllSensors : ICustomSensor
     {
         get
         {
-            return Name;
+            return "AllSensors";
         }
     }
 

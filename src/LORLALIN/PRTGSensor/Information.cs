@@ -53,7 +53,7 @@ namespace LORLALIN.PRTGSensor
                             lease.Starts = DateTime.Parse(string.Format("{0} {1}", starts[2], starts[3]?.Replace(";", ""))).ToString();
                             lease.Ends = DateTime.Parse(string.Format("{0} {1}", ends[2], ends[3]?.Replace(";", ""))).ToString();
                             lease.Cltt = DateTime.Parse(string.Format("{0} {1}", cltt[2], cltt[3]?.Replace(";", ""))).ToString();
-                            lease.Hardware = rows.Where(x => x.StartsWith("  hardware ethernet")).FirstOrDefault()?.Replace("  hardware ethernet", "").Replace(";", "");
+                            lease.Hardware = rows.Where(x => x.StartsWith("  hardware ethernet")).FirstOrDefault()?.Replace("  hardware ethernet ", "").Replace(";", "");
                             lease.UID = rows.Where(x => x.StartsWith("  uid")).FirstOrDefault()?.Replace("  uid \"", "").Replace("\";", "");
                             lease.Hostname = rows.Where(x => x.StartsWith("  client-hostname")).FirstOrDefault()?.Replace("  client-hostname \"", "").Replace("\";", "");
 

@@ -86,7 +86,7 @@ namespace LORLALIN.PRTGSensor
     {
         static void Main()
         {
-            Globe.SensorData = new DhtData { Temperature = new UnitsNet.Temperature(0), RelativeHumidity = new UnitsNet.Ratio(0) };
+            Globe.SensorData = new DhtData { Temperature = new UnitsNet.Temperature(0, UnitsNet.Units.TemperatureUnit.Kelvin), RelativeHumidity = new UnitsNet.Ratio(0, UnitsNet.Units.RatioUnit.DecimalFraction) };
 
             Sensor.Refresh();
 
