@@ -71,11 +71,10 @@ namespace LORLALIN.PRTGSensor.Tests
         /// </summary>
         public static void Write(string path, params string[] lines)
         {
-            File.Delete(path);
-            if (lines.Length == 0)
-                return;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllLines(path, lines);
+            File.Delete(path);
+            if (lines.Length > 0)
+                File.WriteAllLines(path, lines);
         }
     }
 }

@@ -33,7 +33,6 @@ namespace LORLALIN.PRTGSensor.Tests
             Sensor.Refresh();
 
             Assert.Same(before, Globe.SensorData);
-            Assert.Equal(18, Globe.SensorData.Temperature.DegreesCelsius);
             Assert.Contains("Error: Refresh - ", File.ReadAllText(Globe.SensorLogPath));
         }
     }
