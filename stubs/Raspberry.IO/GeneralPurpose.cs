@@ -1,5 +1,5 @@
 // Stand-in for the Raspberry Pi's GPIO header (a device): only the members that Sensor.cs calls.
-// No pin is driven here; the pin only tells the DHT11 stand-in where the sensor would be wired.
+// No pin is driven here; the DHT11 stand-in takes its readings from a file.
 using System;
 
 namespace Raspberry.IO.GeneralPurpose
@@ -26,19 +26,12 @@ namespace Raspberry.IO.GeneralPurpose
     {
         public GpioPin InOut(ConnectorPin pin)
         {
-            return new GpioPin(pin);
+            return new GpioPin();
         }
     }
 
     public class GpioPin : IDisposable
     {
-        public GpioPin(ConnectorPin pin)
-        {
-            Pin = pin;
-        }
-
-        public ConnectorPin Pin { get; }
-
         public void Dispose()
         {
         }
