@@ -74,9 +74,9 @@ namespace LORLALIN.PRTGSensor.Tests
             var leases = Host.GetJson<List<DHCPLease>>("/json/getdhcplease");
             Assert.Equal(10, leases.Count);
             Assert.Equal("192.168.7.100", leases[0].IP);
-            Assert.Equal(new DateTime(2020, 1, 5, 6, 7, 8).ToString(), leases[0].Starts);
-            Assert.Equal(new DateTime(2099, 1, 6, 6, 7, 8).ToString(), leases[0].Ends);
-            Assert.Equal(new DateTime(2020, 1, 5, 6, 7, 9).ToString(), leases[0].Cltt);
+            Assert.Equal(new DateTime(2020, 1, 5, 6, 7, 8, DateTimeKind.Utc).ToLocalTime().ToString(), leases[0].Starts);
+            Assert.Equal(new DateTime(2099, 1, 6, 6, 7, 8, DateTimeKind.Utc).ToLocalTime().ToString(), leases[0].Ends);
+            Assert.Equal(new DateTime(2020, 1, 5, 6, 7, 9, DateTimeKind.Utc).ToLocalTime().ToString(), leases[0].Cltt);
             Assert.Equal("b8:27:eb:77:88:99", leases[0].Hardware);
             Assert.Equal("\\001\\270'\\353w\\210\\231", leases[0].UID);
             Assert.Equal("raspberrypi", leases[0].Hostname);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace LORLALIN.PRTGSensor.Tests
@@ -31,9 +32,13 @@ namespace LORLALIN.PRTGSensor.Tests
 
             System.Environment.SetEnvironmentVariable("DHT11_READINGS", "/nonexistent/readings");
             Sensor.Refresh();
+            // A sensor that never gives a valid reading: the refresh gives up instead of hanging.
+            Assert.True(Task.Run(() => Host.Refresh("garbled")).Wait(10000));
 
             Assert.Same(before, Globe.SensorData);
-            Assert.Contains("Error: Refresh - ", File.ReadAllText(Globe.SensorLogPath));
+            string[] log = File.ReadAllLines(Globe.SensorLogPath);
+            Assert.Contains("Error: Refresh - ", log[0]);
+            Assert.Contains("Error: Refresh - No valid sensor data", log[1]);
         }
     }
 }

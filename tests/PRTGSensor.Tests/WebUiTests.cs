@@ -62,6 +62,8 @@ namespace LORLALIN.PRTGSensor.Tests
             Host.Post("/json/setdhcpconfig", DhcpFields);
             AssertFields(DhcpFields, Config.GetDHCPNetwork());
             Assert.Equal(new[] { "service isc-dhcp-server restart" }, File.ReadAllLines(StubCommands));
+            Host.Post("/json/setdhcpconfig", new Dictionary<string, string>(DhcpFields) { ["DNSTwo"] = "" });
+            Assert.Contains("option domain-name-servers 192.168.7.1;", File.ReadAllLines(Globe.DHCPNetworkConfigPath));
 
             // A new lanconf.network turns systemd-networkd on first; an existing one does not.
             Host.Write(Globe.RaspberryNetworkConfigPath);

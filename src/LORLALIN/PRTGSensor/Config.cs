@@ -66,9 +66,8 @@ namespace LORLALIN.PRTGSensor
                     dhcp.RangeFrom = range[1];
                     dhcp.RangeTo = range[2].Replace(";", "");
                     dhcp.DNSOne = dns.Split(',')[0];
-                    // Requires two DNS servers separated by a comma. With only one, the index
-                    // throws and the remaining fields stay unset.
-                    dhcp.DNSTwo = dns.Split(',')[1].Replace(" ", "");
+                    // The second DNS server is optional and stays unset when the line has only one.
+                    dhcp.DNSTwo = dns.Split(',').ElementAtOrDefault(1)?.Replace(" ", "");
                 }
             }
             catch (Exception ex)
@@ -98,8 +97,9 @@ namespace LORLALIN.PRTGSensor
                 // break out of the quoted string in the config file.
                 sbContent.AppendLine(string.Format("option domain-name \"{0}\";", FormatDomain(confParams.Domain)));
                 // Each address is parsed and re-emitted in canonical form. Invalid input throws
-                // before the file is written, so the old config is kept.
-                sbContent.AppendLine(string.Format("option domain-name-servers {0}, {1};", FormatAddress(confParams.DNSOne), FormatAddress(confParams.DNSTwo)));
+                // before the file is written, so the old config is kept. An empty DNS field is left
+                // out of the list.
+                sbContent.AppendLine(string.Format("option domain-name-servers {0};", string.Join(", ", new[] { FormatAddress(confParams.DNSOne), FormatAddress(confParams.DNSTwo) }.Where(x => !string.IsNullOrEmpty(x)))));
                 sbContent.AppendLine();
                 sbContent.AppendLine(string.Format("subnet {0} netmask {1} {{", FormatAddress(confParams.Subnet), FormatAddress(confParams.Netmask)));
                 sbContent.AppendLine(string.Format("range {0} {1};", FormatAddress(confParams.RangeFrom), FormatAddress(confParams.RangeTo)));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -14,14 +15,13 @@ namespace LORLALIN.PRTGSensor
 
             try
             {
-                // A missing lease file throws, which logs an error. This check runs before the
-                // installed check, so a missing file is reported even when the DHCP server is not
-                // installed.
-                if (!File.Exists(Globe.DHCPLease))
-                    throw new ArgumentException("Lease DB not found");
-
+                // Without the DHCP server there are no leases to read. With it, a missing lease file
+                // throws, which logs an error.
                 if (!Globe.ISCDHCPDInstalled)
                     return DHCPLeases;
+
+                if (!File.Exists(Globe.DHCPLease))
+                    throw new ArgumentException("Lease DB not found");
 
                 // Splitting on "}" leaves one chunk per lease block. The closing brace is
                 // consumed, and text between blocks joins the following chunk.
@@ -48,11 +48,12 @@ namespace LORLALIN.PRTGSensor
                             lease.IP = rows.Where(x => x.StartsWith("lease")).FirstOrDefault().Replace("lease ", "").Replace(" {","");
                             // The split tokens are ["starts", weekday number, date, "time;"], so
                             // index 2 is the date and index 3 is the time with the semicolon
-                            // stripped. If the field is missing, the array is null and the
+                            // stripped. The DHCP server writes these times in UTC; they are kept in
+                            // local time. If the field is missing, the array is null and the
                             // exception aborts the whole parse.
-                            lease.Starts = DateTime.Parse(string.Format("{0} {1}", starts[2], starts[3]?.Replace(";", ""))).ToString();
-                            lease.Ends = DateTime.Parse(string.Format("{0} {1}", ends[2], ends[3]?.Replace(";", ""))).ToString();
-                            lease.Cltt = DateTime.Parse(string.Format("{0} {1}", cltt[2], cltt[3]?.Replace(";", ""))).ToString();
+                            lease.Starts = DateTime.Parse(string.Format("{0} {1}", starts[2], starts[3]?.Replace(";", "")), null, DateTimeStyles.AssumeUniversal).ToString();
+                            lease.Ends = DateTime.Parse(string.Format("{0} {1}", ends[2], ends[3]?.Replace(";", "")), null, DateTimeStyles.AssumeUniversal).ToString();
+                            lease.Cltt = DateTime.Parse(string.Format("{0} {1}", cltt[2], cltt[3]?.Replace(";", "")), null, DateTimeStyles.AssumeUniversal).ToString();
                             lease.Hardware = rows.Where(x => x.StartsWith("  hardware ethernet")).FirstOrDefault()?.Replace("  hardware ethernet ", "").Replace(";", "");
                             lease.UID = rows.Where(x => x.StartsWith("  uid")).FirstOrDefault()?.Replace("  uid \"", "").Replace("\";", "");
                             lease.Hostname = rows.Where(x => x.StartsWith("  client-hostname")).FirstOrDefault()?.Replace("  client-hostname \"", "").Replace("\";", "");

@@ -132,14 +132,19 @@ namespace LORLALIN.PRTGSensor
             }
         }
 
+        private static readonly object LogLock = new object();
+
         public static void LogIt(string message)
         {
             // Opens in append mode and creates the file if it is missing. Each call writes exactly
-            // one line.
-            using (StreamWriter sw = new StreamWriter(Globe.SensorLogPath, true))
+            // one line; the lock keeps two threads from opening the file at once.
+            lock (LogLock)
             {
-                sw.WriteLine(message);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(Globe.SensorLogPath, true))
+                {
+                    sw.WriteLine(message);
+                    sw.Close();
+                }
             }
         }
     }

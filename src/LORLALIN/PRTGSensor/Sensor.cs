@@ -7,9 +7,11 @@ namespace LORLALIN.PRTGSensor
 {
     public class Sensor
     {
+        private const int MaxAttempts = 20;
+
         #region PublicMethods
         /// <summary>
-        /// Reads the sensor until valid data is returned and stores it
+        /// Reads the sensor until valid data is returned, at most MaxAttempts times, and stores it
         /// </summary>
         public static void Refresh()
         {
@@ -24,11 +26,13 @@ namespace LORLALIN.PRTGSensor
                     using(var connection = new Dht11Connection(outputConnection))
                     {
                         DhtData data = null;
+                        int attempts = 0;
                         // Keeps polling until a reading arrives and its humidity is at most 100%.
-                        // There is no retry limit, so a sensor that never answers keeps this loop
-                        // running.
+                        // After MaxAttempts reads without one, the refresh fails and is logged.
                         do
                         {
+                            if (attempts++ == MaxAttempts)
+                                throw new TimeoutException(string.Format("No valid sensor data after {0} attempts", MaxAttempts));
                             data = connection.GetData();
                         } while (data == null || data.RelativeHumidity.Percent > 100);
 
