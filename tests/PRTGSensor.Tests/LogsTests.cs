@@ -53,7 +53,7 @@ namespace LORLALIN.PRTGSensor.Tests
         [Fact]
         public void LeasesKeepTheLaterStartOfEachIpNotYetEnded()
         {
-            Host.Write(Globe.DHCPLease,
+            Host.Write(Globe.DHCPLeasePath,
                 "# The format of this file is documented in the dhcpd.leases(5) manual page.",
                 "# This lease file was written by isc-dhcp-4.4.1",
                 "",
@@ -82,7 +82,7 @@ namespace LORLALIN.PRTGSensor.Tests
             Assert.Equal("raspberrypi", leases[0].Hostname);
             Assert.All(leases.Skip(1), x => Assert.Null(x.IP));
 
-            Host.Write(Globe.DHCPLease);
+            Host.Write(Globe.DHCPLeasePath);
             Assert.Empty(Information.GetDHCPLease());
         }
     }

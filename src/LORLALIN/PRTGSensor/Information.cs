@@ -20,12 +20,12 @@ namespace LORLALIN.PRTGSensor
                 if (!Globe.ISCDHCPDInstalled)
                     return DHCPLeases;
 
-                if (!File.Exists(Globe.DHCPLease))
+                if (!File.Exists(Globe.DHCPLeasePath))
                     throw new ArgumentException("Lease DB not found");
 
                 // Splitting on "}" leaves one chunk per lease block. The closing brace is
                 // consumed, and text between blocks joins the following chunk.
-                string[] arrDHCP = File.ReadAllText(Globe.DHCPLease).Split(new string[] { "}" }, StringSplitOptions.RemoveEmptyEntries);
+                string[] arrDHCP = File.ReadAllText(Globe.DHCPLeasePath).Split(new string[] { "}" }, StringSplitOptions.RemoveEmptyEntries);
 
                 if (arrDHCP != null && arrDHCP.Length > 0)
                 {

@@ -57,7 +57,7 @@ namespace LORLALIN.PRTGSensor
             }
         }
 
-        public static string DHCPLease
+        public static string DHCPLeasePath
         {
             get
             {
