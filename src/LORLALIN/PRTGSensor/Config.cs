@@ -51,8 +51,8 @@ namespace LORLALIN.PRTGSensor
                     List<string> conf = File.ReadAllLines(Globe.DHCPNetworkConfigPath).ToList();
 
                     // The "domain-name-servers" lookup has to be distinct from the "domain-name"
-                    // lookup. The prefix "option domain-name" also matches the servers line, so on
-                    // line 325 FirstOrDefault relies on the domain-name line coming first.
+                    // lookup. The prefix "option domain-name" also matches the servers line, so the
+                    // Domain lookup below relies on the domain-name line coming first.
                     string dns = conf.Where(x => x.StartsWith("option domain-name-servers")).FirstOrDefault().Replace("option domain-name-servers ", "").Replace(";", "");
                     // Expects the line "subnet X netmask Y {", so index 1 is the subnet and index
                     // 3 is the netmask.
