@@ -23,10 +23,10 @@ namespace LORLALIN.PRTGSensor
                     List<string> conf = File.ReadAllLines(Globe.RaspberryNetworkConfigPath).ToList();
 
                     string address = conf.Where(x => x.StartsWith("Address=")).FirstOrDefault().Replace("Address=", "");
-                    IPNetwork netmask = IPNetwork.Parse(address);
+                    IPNetwork ipnetwork = IPNetwork.Parse(address);
 
                     raspconf.IP = address.Split('/')[0];
-                    raspconf.Netmask = netmask.Netmask.ToString();
+                    raspconf.Netmask = ipnetwork.Netmask.ToString();
                     raspconf.Gateway = conf.Where(x => x.StartsWith("Gateway=")).FirstOrDefault().Replace("Gateway=", "");
                     raspconf.DNSOne = conf.Where(x => x.StartsWith("DNS=")).FirstOrDefault().Replace("DNS=","");
                 }
