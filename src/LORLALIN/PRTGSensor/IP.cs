@@ -7,8 +7,7 @@ namespace LORLALIN.PRTGSensor
     {
         public static string GetLANv4()
         {
-            IPHostEntry host;
-            host = Dns.GetHostEntry(Dns.GetHostName());
+            IPHostEntry host = Dns.GetHostEntry(Dns.GetHostName());
 
             foreach (IPAddress ip in host.AddressList)
             {

@@ -29,7 +29,7 @@ namespace LORLALIN.PRTGSensor
                         // Splits on Environment.NewLine and keeps only lines containing "dhcpd:".
                         // On Linux the separator is "\n". Blank lines are dropped before
                         // filtering.
-                        Temp = sr.ReadToEnd().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).ToList().Where(x => x.Contains("dhcpd:")).ToList();
+                        Temp = sr.ReadToEnd().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Where(x => x.Contains("dhcpd:")).ToList();
                     }
                 }
 
@@ -39,7 +39,7 @@ namespace LORLALIN.PRTGSensor
                 // Keeps the newest 1000 lines. For example, 1500 matching lines skip the first
                 // 500.
                 if(lines > 1000)
-                    Temp = Temp.Skip((lines - 1000)).ToList();
+                    Temp = Temp.Skip(lines - 1000).ToList();
 
                 // An empty result becomes a single placeholder row, so the grid never shows zero
                 // numbered rows.
@@ -100,7 +100,7 @@ namespace LORLALIN.PRTGSensor
 
                 // Keeps only the newest 1000 lines of the sensor log.
                 if (lines > 1000)
-                    Temp = Temp.Skip((lines - 1000)).ToList();
+                    Temp = Temp.Skip(lines - 1000).ToList();
 
 
                 int row = 1;
